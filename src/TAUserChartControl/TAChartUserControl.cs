@@ -900,11 +900,12 @@ namespace TAUserChartControl
             try
             {
                 // The isSingleClickLoaded flag is set once and never cleared, so chart_MouseClick
-                // is attached only to the first chart this control ever shows.
+                // is attached, to the Click of its first child control where UnregisterChartEvent
+                // takes it off, only on the first chart this control ever shows.
                 // chart_MouseDoubleClick is attached to every chart passed through here.
                 if (this.isSingleClickLoaded == false)
                 {
-                    defaultChartType.MouseDoubleClick += new HitTestEventHandler(chart_MouseClick);
+                    defaultChartType.Controls[0].Click += new System.EventHandler(chart_MouseClick);
                     this.isSingleClickLoaded = true;
                 }
                 defaultChartType.MouseDoubleClick += new HitTestEventHandler(chart_MouseDoubleClick);
