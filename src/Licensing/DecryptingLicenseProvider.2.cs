@@ -22,7 +22,7 @@ namespace Licensing
 					// Identifiers are hashed as UTF-16 bytes (Encoding.Unicode), and any other
 					// encoding would give a different key. Every chosen identifier contributes
 					// bytes 3 and 11.
-					baseHash = md5.ComputeHash(System.Text.Encoding.Unicode.GetBytes(GetBaseHardwareId()));
+					baseHash = md5.ComputeHash(System.Text.Encoding.Unicode.GetBytes(QueryMachineIds()));
 					key = baseHash[3].ToString(Localization.Messages.GetString(10004));
 					key += baseHash[11].ToString(Localization.Messages.GetString(10012)) + Localization.Messages.GetString(10020);
 				}

@@ -18,6 +18,229 @@ namespace Licensing
 
         public DecryptingLicenseProvider() { }
 
+        /// <summary>
+        /// The first call sets the licence up once, under SharedLockA. Every call then grants a
+        /// licence while the status is Licensed or EvaluationMode and refuses it otherwise: with
+        /// allowExceptions the refusal is a LicenseException, without it null.
+        /// </summary>
+        public override License GetLicense(LicenseContext context, Type type, object instance, bool allowExceptions)
+        {
+            lock (SharedLockA)
+            {
+                // The flag is set first, so a set-up that throws is not retried and the status
+                // stays refused.
+                if (!IsInitialized)
+                {
+                    IsInitialized = true;
+                    SetUpLicense(type);
+                }
+
+                IntelliLock.Licensing.LicenseStatus status = LicenseRuntime.SharedLicense.GetInstance().GetStatus();
+
+                if (status == IntelliLock.Licensing.LicenseStatus.Licensed || status == IntelliLock.Licensing.LicenseStatus.EvaluationMode)
+                {
+                    // Only the base id, MAC and CPU lookups give "" when they fail; the others can
+                    // give null, which BuildLicenseKey cannot hash.
+                    return new ProtectedLicense(instance, BuildLicenseKey(false, false, false, true, true, true));
+                }
+
+                if (allowExceptions)
+                {
+                    throw new LicenseException(type, instance, status.ToString());
+                }
+
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// A licence file beside the assembly gives Licensed only when KeyValidator.IsValid accepts
+        /// its signature. Otherwise the evaluation runs on the saved trial record, or on a new one,
+        /// and the status is EvaluationMode unless a first tick expires it.
+        /// </summary>
+        static private void SetUpLicense(Type type)
+        {
+            KeyValidator settings = new KeyValidator();
+            LicenseRuntime.SharedLicense license = LicenseRuntime.SharedLicense.GetInstance();
+            string location = Localization.Messages.GetLocation(type.Assembly).ToString();
+
+            try
+            {
+                if (location.Length > 0)
+                {
+                    string path = Path.Combine(Path.GetDirectoryName(location), settings.LicenseFileName);
+
+                    if (File.Exists(path))
+                    {
+                        byte[] data = ReadAllBytes(path);
+
+                        if (settings.IsValid(data))
+                        {
+                            IsValidated = true;
+                            license.SetLicense(IntelliLock.Licensing.LicenseLocation.HDD, data, path);
+                            license.SetStatus(IntelliLock.Licensing.LicenseStatus.Licensed);
+                            return;
+                        }
+                    }
+                }
+            }
+            catch
+            {
+                // A file that cannot be read counts as no licence, so the evaluation runs.
+            }
+
+            // ComputeLicenseKey also sets TextValueD, which names the registry copies.
+            TextValueC = ComputeLicenseKey();
+
+            // The record is read back from the first copy that loads: the registry values of the
+            // day, run and date trials, then the file in CommonApplicationData, then the stream
+            // beside the assembly.
+            ISignatureVerifier record = null;
+            int[] registryIds = { 17568, 17574, 17580, 17586, 17556, 17562 };
+
+            for (int i = 0; record == null && i < registryIds.Length; i += 2)
+            {
+                try
+                {
+                    RegistryKey hive = UseMachineStore() ? Registry.LocalMachine : Registry.CurrentUser;
+                    RegistryKey key = hive.OpenSubKey(FieldNames.ProductIdKey + TextValueD + Localization.Messages.GetString(registryIds[i]), false);
+
+                    if (key != null)
+                    {
+                        record = LoadRecord(key.GetValue(Localization.Messages.GetString(registryIds[i + 1])) as string);
+                        key.Close();
+                    }
+                }
+                catch
+                {
+                }
+            }
+
+            if (record == null)
+            {
+                try
+                {
+                    record = LoadRecord(System.Text.Encoding.Unicode.GetString(ReadAllBytes(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + FieldNames.CreatedKey + TextValueC)));
+                }
+                catch
+                {
+                }
+            }
+
+            if (record == null && location.Length > 0)
+            {
+                record = LoadRecord(TryReadString(Path.GetDirectoryName(location), TextValueC));
+            }
+
+            if (record == null)
+            {
+                record = new ISignatureVerifier();
+            }
+
+            // Set before the first ticks, so any of them can still expire the evaluation.
+            license.SetStatus(IntelliLock.Licensing.LicenseStatus.EvaluationMode);
+
+            DayCountTrial days = new DayCountTrial(settings, record, type, ReadBuffer, WriteBuffer);
+            FirstState runs = new FirstState(settings, record, type, ReadBuffer, WriteBuffer);
+            RunCountTrial date = new RunCountTrial(settings, record, type, ReadBuffer, WriteBuffer);
+            days.RunLimit = 1;
+            date.TargetRunCount = 1;
+            DayCountTrial.Current = days;
+            FirstState.Current = runs;
+            RunCountTrial.Current = date;
+
+            // Each timer exists before the first tick, since an expiring tick disposes it. The run
+            // count ticks once a start, so its timer is never due; the days and the date are
+            // checked again every minute.
+            days.CheckTimer = new System.Threading.Timer(new System.Threading.TimerCallback(days.OnTimerTick), null, 60000, 60000);
+            runs.CheckTimer = new System.Threading.Timer(new System.Threading.TimerCallback(runs.OnTimerTick), null, System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+            date.CheckTimer = new System.Threading.Timer(new System.Threading.TimerCallback(date.OnTimerTick), null, 60000, 60000);
+
+            days.OnTimerTick(null);
+
+            try
+            {
+                runs.OnTimerTick(null);
+            }
+            catch
+            {
+                // The run count's expiry notice is not guarded inside the tick; the status it set
+                // before the notice still holds.
+            }
+
+            date.OnTimerTick(null);
+        }
+
+        /// <summary>
+        /// Gives the record that data loads into, or null when data is empty, cannot be decrypted
+        /// or does not parse.
+        /// </summary>
+        static private ISignatureVerifier LoadRecord(string data)
+        {
+            try
+            {
+                ISignatureVerifier record = new ISignatureVerifier();
+
+                if (data != null && data.Length > 0 && record.Load(data, ReadBuffer, WriteBuffer)) return record;
+            }
+            catch
+            {
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Despite the name this encrypts: the result is the Base64 of the UTF-16 bytes of text
+        /// under the fixed key ReadBuffer and IV WriteBuffer (Rijndael, CBC, PKCS7). Even "" gives
+        /// one block, 24 characters, so the 16 bytes the callers index are always there. It only
+        /// turns hardware ids into storage names and decodes nothing.
+        /// </summary>
+        static internal string DecryptString(string text)
+        {
+            RijndaelManaged rijndael = new RijndaelManaged();
+            rijndael.Mode = CipherMode.CBC;
+            ICryptoTransform encryptor = rijndael.CreateEncryptor(ReadBuffer, WriteBuffer);
+            byte[] plain = System.Text.Encoding.Unicode.GetBytes(text);
+
+            return Convert.ToBase64String(encryptor.TransformFinalBlock(plain, 0, plain.Length));
+        }
+
+        /// <summary>
+        /// True once a licence file has been validated.
+        /// </summary>
+        static internal bool ReadFlag()
+        {
+            return IsValidated;
+        }
+
+        /// <summary>
+        /// True when the product's key exists under HKEY_LOCAL_MACHINE; the trials then keep their
+        /// registry copies there instead of under HKEY_CURRENT_USER. A key that cannot be opened
+        /// counts as missing.
+        /// </summary>
+        static internal bool UseMachineStore()
+        {
+            try
+            {
+                RegistryKey key = Registry.LocalMachine.OpenSubKey(FieldNames.ProductIdKey, false);
+
+                if (key == null) return false;
+
+                key.Close();
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        static internal void ShowMessage(string text)
+        {
+            MessageBox.Show(text);
+        }
+
         static internal string ComputeLicenseKey()
         {
             // The return value is ignored here; only the static fields that the lookup fills are
@@ -208,7 +431,7 @@ namespace Licensing
 
             // The path is e, a separator taken from the resources, then n. uint.MaxValue is the
             // failed-open handle as seen through this uint signature.
-            uint num = CreateFile(e + Localization.Messages.GetString(10514) + n, Bit31Mask, 1, IntPtr.Zero, 3, 0, IntPtr.Zero);
+            uint num = CreateFile(e + Localization.Messages.GetString(10514) + n, Bit31Mask, 1u, IntPtr.Zero, 3u, 0u, IntPtr.Zero);
 
             if (num != uint.MaxValue)
             {
@@ -233,7 +456,7 @@ namespace Licensing
             uint num = 0;
             // The handle is closed before the write result is checked, so it is closed on both
             // paths.
-            uint e2 = CreateFile(n + Localization.Messages.GetString(10520) + o, Bit30Mask, 2, IntPtr.Zero, 2, 0, IntPtr.Zero);
+            uint e2 = CreateFile(n + Localization.Messages.GetString(10520) + o, Bit30Mask, 2u, IntPtr.Zero, 2u, 0u, IntPtr.Zero);
             bool flag = WriteFile(e2, bytes, (uint)bytes.Length, ref num, IntPtr.Zero);
             CloseHandle(e2);
 

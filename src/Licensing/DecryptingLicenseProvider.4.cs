@@ -54,7 +54,7 @@ namespace Licensing
             internal static string OrganizationKey;
             internal static string DomainKey;
             internal static string MachineKey;
-            internal static string ServerKey;
+            internal static string DaysUsedKey;
             internal static string ReleaseKey;
             internal static string BuildKey;
             internal static string ChannelKey;
@@ -96,7 +96,7 @@ namespace Licensing
                 OrganizationKey = Messages.GetString(12068);
                 DomainKey = Messages.GetString(12114);
                 MachineKey = Messages.GetString(12148);
-                ServerKey = Messages.GetString(12210);
+                DaysUsedKey = Messages.GetString(12210);
                 ReleaseKey = Messages.GetString(12242);
                 BuildKey = Messages.GetString(12268);
                 ChannelKey = Messages.GetString(12298);
@@ -133,7 +133,7 @@ namespace Licensing
             internal int LicenseCount;
             internal int Version;
             internal ulong Checksum;
-            internal int Duration;
+            internal int DaysUsed;
             internal string UserName;
             private string serializedData;
 
@@ -188,7 +188,7 @@ namespace Licensing
                         else if (name == FieldNames.VersionKey)
                             Version = ParseInt(value);
                         else if (name == FieldNames.DurationKey)
-                            Duration = ParseInt(value);
+                            DaysUsed = ParseInt(value);
                         else if (name == FieldNames.HashKey)
                             Checksum = ParseULong(value);
                         else if (name == FieldNames.StartDateKey)
@@ -262,7 +262,7 @@ namespace Licensing
                 AppendField(FieldNames.VersionKey);
                 AppendValue(Version);
                 AppendField(FieldNames.DurationKey);
-                AppendValue(Duration);
+                AppendValue(DaysUsed);
                 AppendField(FieldNames.HashKey);
                 AppendValue(Checksum);
                 AppendField(FieldNames.StartDateKey);
@@ -364,7 +364,7 @@ namespace Licensing
             internal bool AllowMigration;
             internal int TrialDays;
             internal bool UseEncryption;
-            internal DateTime NextCheckDate;
+            internal DateTime ExpirationDate;
             internal bool AllowRemoteCheck;
             internal int MaxAttempts;
             internal bool AllowOfflineGrace;
@@ -416,7 +416,7 @@ namespace Licensing
                 TrialDays = 31;
                 // The date is taken from local time when the object is built, one day after
                 // construction.
-                NextCheckDate = DateTime.Now.AddDays(1d);
+                ExpirationDate = DateTime.Now.AddDays(1d);
                 MaxAttempts = 20;
                 RetryDelay = 10;
                 CacheMinutes = 60;

@@ -8,8 +8,51 @@ namespace Licensing
 {
     internal partial class DecryptingLicenseProvider : LicenseProvider
     {
+        /// <summary>
+        /// This class checks the trial's end date. Current is read by the day trial, which
+        /// increments this RunCount from its own tick.
+        /// </summary>
         private partial class RunCountTrial
         {
+            internal static DecryptingLicenseProvider.RunCountTrial Current;
+
+            internal System.Threading.Timer CheckTimer;
+
+            private DecryptingLicenseProvider.KeyValidator settings;
+
+            private DecryptingLicenseProvider.ISignatureVerifier state;
+
+            internal int TargetRunCount;
+
+            internal int RunCount;
+
+            private System.Type assemblyType;
+
+            private byte[] keyPartA;
+
+            private byte[] keyPartB;
+
+            public RunCountTrial(DecryptingLicenseProvider.KeyValidator e, DecryptingLicenseProvider.ISignatureVerifier n, System.Type t, byte[] data, byte[] name)
+            {
+                Bootstrap.Startup.Initialize();
+                this.keyPartA = new byte[0];
+                this.keyPartB = new byte[0];
+                this.settings = e;
+                this.state = n;
+                this.assemblyType = t;
+                this.keyPartA = data;
+                this.keyPartB = name;
+            }
+
+            public void ReleaseTimer()
+            {
+                if (this.CheckTimer != null)
+                {
+                    this.CheckTimer.Dispose();
+                }
+                Current = null;
+            }
+
             internal void OnTimerTick(object e)
             {
                 object obj;
@@ -710,6 +753,172 @@ namespace Licensing
                     // root element with child elements, ReadString stops at the first child, so
                     // parsing continues into it.
                     xtr.ReadString();
+                }
+            }
+
+            /// <summary>
+            /// Reads the element's Base64 text into value when name is the parameter's element
+            /// name. Otherwise nothing is read and false is returned.
+            /// </summary>
+            bool TryReadParameter(XmlTextReader xtr, string name, string parameterName, ref BigNumber value)
+            {
+                if (name != parameterName)
+                {
+                    return false;
+                }
+                value = new BigNumber(Convert.FromBase64String(xtr.ReadString()));
+                return true;
+            }
+
+            /// <summary>
+            /// The PKCS#1 v1.5 check: signature^exponent mod modulus must be 00 01, at least eight
+            /// FF bytes, 00, then the DigestInfo of hash over data. Anything else, a missing key or
+            /// hash, or a hash without a known OID gives false.
+            /// </summary>
+            internal bool VerifyData(byte[] data, HashAlgorithm hash, byte[] signature)
+            {
+                if (modulus == null || exponent == null || hash == null || data == null || signature == null)
+                {
+                    return false;
+                }
+                string oid = CryptoConfig.MapNameToOID(hash.GetType().FullName);
+                int size = modulus.GetBytes(0).Length;
+                if (oid == null || signature.Length != size)
+                {
+                    return false;
+                }
+                BigNumber s = new BigNumber(signature);
+                if (s.CompareTo(modulus) >= 0)
+                {
+                    return false;
+                }
+
+                // DigestInfo is SEQUENCE { SEQUENCE { OID, NULL }, OCTET STRING digest }.
+                byte[] oidBytes = CryptoConfig.EncodeOID(oid);
+                byte[] digest = hash.ComputeHash(data);
+                byte[] digestInfo = new byte[oidBytes.Length + digest.Length + 8];
+                digestInfo[0] = 0x30;
+                digestInfo[1] = (byte)(digestInfo.Length - 2);
+                digestInfo[2] = 0x30;
+                digestInfo[3] = (byte)(oidBytes.Length + 2);
+                Buffer.BlockCopy(oidBytes, 0, digestInfo, 4, oidBytes.Length);
+                digestInfo[oidBytes.Length + 4] = 0x05;
+                digestInfo[oidBytes.Length + 6] = 0x04;
+                digestInfo[oidBytes.Length + 7] = (byte)digest.Length;
+                Buffer.BlockCopy(digest, 0, digestInfo, oidBytes.Length + 8, digest.Length);
+                if (size < digestInfo.Length + 11)
+                {
+                    return false;
+                }
+
+                byte[] expected = new byte[size];
+                expected[1] = 0x01;
+                for (int i = 2; i < size - digestInfo.Length - 1; i++)
+                {
+                    expected[i] = 0xFF;
+                }
+                Buffer.BlockCopy(digestInfo, 0, expected, size - digestInfo.Length, digestInfo.Length);
+
+                // Every byte is compared, so the time taken does not show where a mismatch is.
+                byte[] actual = s.ModPow(exponent, modulus).GetBytes(size);
+                int difference = 0;
+                for (int i = 0; i < size; i++)
+                {
+                    difference |= actual[i] ^ expected[i];
+                }
+                return difference == 0;
+            }
+
+            /// <summary>
+            /// The private parameters are given only when asked for; a parameter not loaded gives
+            /// null.
+            /// </summary>
+            public override RSAParameters ExportParameters(bool includePrivateParameters)
+            {
+                RSAParameters parameters = new RSAParameters();
+                parameters.Modulus = modulus?.GetBytes(0);
+                parameters.Exponent = exponent?.GetBytes(0);
+                if (includePrivateParameters)
+                {
+                    parameters.P = p?.GetBytes(0);
+                    parameters.Q = q?.GetBytes(0);
+                    parameters.DP = dp?.GetBytes(0);
+                    parameters.DQ = dq?.GetBytes(0);
+                    parameters.InverseQ = inverseQ?.GetBytes(0);
+                    parameters.D = d?.GetBytes(0);
+                }
+                return parameters;
+            }
+
+            /// <summary>
+            /// As in FromXmlString, every parameter is replaced, and a null array leaves it unset.
+            /// </summary>
+            public override void ImportParameters(RSAParameters parameters)
+            {
+                modulus = parameters.Modulus == null ? null : new BigNumber(parameters.Modulus);
+                exponent = parameters.Exponent == null ? null : new BigNumber(parameters.Exponent);
+                p = parameters.P == null ? null : new BigNumber(parameters.P);
+                q = parameters.Q == null ? null : new BigNumber(parameters.Q);
+                dp = parameters.DP == null ? null : new BigNumber(parameters.DP);
+                dq = parameters.DQ == null ? null : new BigNumber(parameters.DQ);
+                inverseQ = parameters.InverseQ == null ? null : new BigNumber(parameters.InverseQ);
+                d = parameters.D == null ? null : new BigNumber(parameters.D);
+            }
+
+            /// <summary>
+            /// An unsigned integer read from big-endian bytes; BigInteger does the arithmetic.
+            /// </summary>
+            internal class BigNumber
+            {
+                private System.Numerics.BigInteger value;
+
+                /// <summary>
+                /// BigInteger reads little-endian two's complement, so the bytes are reversed and a
+                /// zero byte is put on top to keep the value unsigned.
+                /// </summary>
+                internal BigNumber(byte[] bigEndian)
+                {
+                    byte[] littleEndian = new byte[bigEndian.Length + 1];
+                    for (int i = 0; i < bigEndian.Length; i++)
+                    {
+                        littleEndian[i] = bigEndian[bigEndian.Length - 1 - i];
+                    }
+                    value = new System.Numerics.BigInteger(littleEndian);
+                }
+
+                private BigNumber(System.Numerics.BigInteger number)
+                {
+                    value = number;
+                }
+
+                internal BigNumber ModPow(BigNumber power, BigNumber modulus)
+                {
+                    return new BigNumber(System.Numerics.BigInteger.ModPow(value, power.value, modulus.value));
+                }
+
+                internal int CompareTo(BigNumber other)
+                {
+                    return value.CompareTo(other.value);
+                }
+
+                /// <summary>
+                /// The big-endian bytes without leading zeros, padded with zeros at the front to
+                /// length when they are shorter. 0 gives no bytes.
+                /// </summary>
+                internal byte[] GetBytes(int length)
+                {
+                    byte[] littleEndian = value.ToByteArray();
+                    int count = littleEndian.Length;
+                    while (count > 0 && littleEndian[count - 1] == 0)
+                    {
+                        count--;
+                    }
+                    byte[] bigEndian = new byte[Math.Max(count, length)];
+                    for (int i = 0; i < count; i++)
+                    {
+                        bigEndian[bigEndian.Length - 1 - i] = littleEndian[i];
+                    }
+                    return bigEndian;
                 }
             }
         }

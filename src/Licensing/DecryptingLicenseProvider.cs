@@ -66,6 +66,20 @@ namespace Licensing
         private static string TextValueK;
         private static bool TextValueKLoaded;
 
+        /// <summary>
+        /// Runs once, before any member of the provider is used. ReadBuffer and WriteBuffer are the
+        /// fixed key and IV of the cipher that names the trial storage and encrypts the trial
+        /// record; they are no licence key, so they grant nothing.
+        /// </summary>
+        static DecryptingLicenseProvider()
+        {
+            SharedLockA = new object();
+            SharedLockB = new object();
+            TextValueA = "";
+            ReadBuffer = new byte[] { 0x3B, 0x91, 0x5E, 0xC7, 0x08, 0xA4, 0x6D, 0xF2, 0x17, 0x83, 0xB9, 0x4C, 0xE0, 0x25, 0x7A, 0xD6, 0x52, 0x0F, 0x9C, 0x68, 0xAB, 0x34, 0xE1, 0x7D, 0xC2, 0x19, 0x86, 0x5B, 0xF4, 0x40, 0xBD, 0x2E };
+            WriteBuffer = new byte[] { 0xA7, 0x1C, 0x64, 0xD9, 0x32, 0x8E, 0xF5, 0x0B, 0x79, 0xC3, 0x26, 0x5A, 0x9F, 0xE4, 0x13, 0x6B };
+        }
+
         [DllImport("user32.dll")]
         internal static extern bool EnableWindow(nint p0, bool p1);
         [DllImport("kernel32.dll", SetLastError = true)]
@@ -92,5 +106,38 @@ namespace Licensing
         private static extern bool CloseHandle(uint p0);
         [DllImport("iphlpapi.dll", CharSet = CharSet.Ansi)]
         internal static extern int GetAdaptersInfo(nint p0, ref long p1);
+
+        /// <summary>
+        /// The head of the adapter record that GetAdaptersInfo writes, up to its address bytes. The
+        /// fields after them are not read, so a buffer of this size makes the first call ask for
+        /// more and the caller retries.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct FirmwareTableBuffer
+        {
+            internal nint Next;
+            internal int ComboIndex;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 260)]
+            internal byte[] AdapterName;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 132)]
+            internal byte[] Description;
+            internal uint Length;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+            internal byte[] Data;
+        }
+
+        /// <summary>
+        /// Timer is kept in a static field so the running timer stays referenced. Its first tick
+        /// ends the process.
+        /// </summary>
+        internal class ExitTimer
+        {
+            internal static System.Threading.Timer Timer;
+
+            internal void OnElapsed(object e)
+            {
+                Environment.Exit(1);
+            }
+        }
     }
 }
