@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using Automation.Common;
 using TAReports;
 using TAUserChartControl.TimeLineCustomControl;
@@ -14,35 +13,33 @@ namespace TAUserChartControl.Tests
     /// <summary>
     /// Test and workflow timelines built through TAChartUserControl from a SystemLog.xml.
     /// </summary>
-    public class TimeLineTests
+    public class TimeLineTests : IDisposable
     {
         private static readonly DateTime Dec1 = new DateTime(2026, 12, 1);
+        private static readonly string ReportFile = Path.Combine(Routines.GetApplicationPath(), "TimeLineTests.rpt");
 
-        /// <summary>
-        /// Writes the application's SystemLog.xml: a Run of a failed test and one of a failed
-        /// workflow, and rows outside 1-3 December, tell the filters apart.
-        /// </summary>
-        private static void WriteSystemLog()
+        public TimeLineTests()
         {
-            var logs = new[]
-            {
-                ("2026-12-01T10:15:00", "Run", "Login.tsk", "1"),
-                ("2026-12-01T11:00:00", "Run", "Login.tsk", "2"),
-                ("2026-12-01T12:00:00", "Run", "Search.tsk", "1"),
-                ("2026-12-01T13:00:00", "Created", "New.tsk", ""),
-                ("2026-12-02T09:00:00", "Modified", "New.tsk", ""),
-                ("2026-12-02T09:30:00", "Run", "Flow.tac", "1"),
-                ("2026-12-02T10:00:00", "Created", "Flow.tac", ""),
-                ("2026-12-03T08:00:00", "Deleted", "New.tsk", ""),
-                ("2026-12-03T09:00:00", "Run", "Flow.tac", "2"),
-                ("2026-12-03T09:30:00", "Deleted", "Flow.tac", ""),
-                ("2026-12-04T09:00:00", "Run", "Login.tsk", "1"),
-            };
-            new XElement("SystemLog", logs.Select(l => new XElement("Log",
-                new XAttribute("Time", l.Item1), new XAttribute("Action", l.Item2),
-                new XAttribute("FileName", l.Item3), new XAttribute("FilePath", @"C:\TA\Tests\" + l.Item3),
-                new XAttribute("Status", l.Item4), new XAttribute("ResultFile", @"C:\TA\Results\" + l.Item3 + ".rtf"))))
-                .Save(Path.Combine(Routines.GetApplicationPath(), "SystemLog.xml"));
+            // A failed test run, a failed workflow run and a row after the 3rd tell the filters
+            // apart.
+            TestData.WriteSystemLog(
+                TestData.Log(1, "Run", "Login.tsk", "1"),
+                TestData.Log(1, "Run", "Login.tsk", "2"),
+                TestData.Log(1, "Run", "Search.tsk", "1"),
+                TestData.Log(1, "Created", "New.tsk", ""),
+                TestData.Log(2, "Modified", "New.tsk", ""),
+                TestData.Log(2, "Run", "Flow.tac", "1"),
+                TestData.Log(2, "Created", "Flow.tac", ""),
+                TestData.Log(3, "Deleted", "New.tsk", ""),
+                TestData.Log(3, "Run", "Flow.tac", "2"),
+                TestData.Log(3, "Deleted", "Flow.tac", ""),
+                TestData.Log(4, "Run", "Login.tsk", "1"));
+        }
+
+        public void Dispose()
+        {
+            TestData.Delete();
+            File.Delete(ReportFile);
         }
 
         /// <summary>
@@ -50,7 +47,6 @@ namespace TAUserChartControl.Tests
         /// </summary>
         private static TAChartUserControl CreateTimeLine(ReportType type, params Status[] filter)
         {
-            WriteSystemLog();
             var chart = new TAChartUserControl
             {
                 MyChartType = type,
@@ -132,23 +128,22 @@ namespace TAUserChartControl.Tests
         [Fact]
         public void SavedTimeLineOpensWithTheSameCounts()
         {
-            string reportFile = Path.Combine(Routines.GetApplicationPath(), "TimeLineTests.rpt");
             string saved;
             using (TAChartUserControl chart = CreateTimeLine(ReportType.TAWorkFlowTimelineReport, Status.Fail))
             {
                 saved = Counts(chart);
-                chart.ReportFilePath = reportFile;
+                chart.ReportFilePath = ReportFile;
                 Assert.True(chart.Save(), chart.MyException);
             }
 
-            using (var opened = new TAChartUserControl { ReportFilePath = reportFile })
+            using (var opened = new TAChartUserControl { ReportFilePath = ReportFile })
             {
                 Assert.True(opened.Open(), opened.MyException);
                 // Only the failed workflow run of the 3rd is counted, so the filter came back too.
                 Assert.Equal("1:0,0,0,0 2:0,1,0,0 3:1,0,0,1", saved);
                 Assert.Equal(saved, Counts(opened));
                 ReportType type;
-                Assert.True(opened.IsTimeLineReport(reportFile, out type));
+                Assert.True(opened.IsTimeLineReport(ReportFile, out type));
                 Assert.Equal(ReportType.TAWorkFlowTimelineReport, type);
             }
         }

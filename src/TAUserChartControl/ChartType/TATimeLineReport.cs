@@ -18,14 +18,9 @@ namespace TAUserChartControl.ChartType
     [LicenseProvider(typeof(Licensing.DecryptingLicenseProvider))]
     public class TATimeLineReport
     {
-        /// <summary>
-        /// Longest fixed range shown, in days. A longer one would make thousands of controls.
-        /// </summary>
-        private const int MaxDays = 366;
 
         private readonly string myDataSource;
         private readonly MonthCalendar myCalender;
-        private ReportType? timeLineReportType;
 
         // The report built by the last GenerateTimeLine, which Save writes; and its control.
         private TATimelineReport myReport;
@@ -97,13 +92,9 @@ namespace TAUserChartControl.ChartType
         }
 
         /// <summary>
-        /// Report type written by Save; unless set, the one of TestTimeLine.
+        /// Report type written by Save.
         /// </summary>
-        public ReportType TimeLineReportType
-        {
-            get { return timeLineReportType ?? (TestTimeLine ? ReportType.TATimeLineReport : ReportType.TAWorkFlowTimelineReport); }
-            set { timeLineReportType = value; }
-        }
+        public ReportType TimeLineReportType { get; set; }
 
         /// <summary>
         /// File Save writes the report to.
@@ -122,7 +113,7 @@ namespace TAUserChartControl.ChartType
                 MyException = null;
                 myTimeLine = null;
                 myReport = CreateReport();
-                if (!myReport.Generate() || !myReport.ReportOutputData.ContainsKey(RunStatus.Completed))
+                if (!myReport.Generate())
                 {
                     MyException = "Timeline report not generated";
                     return null;
@@ -140,11 +131,6 @@ namespace TAUserChartControl.ChartType
                 {
                     fromDate = StartDate.Date;
                     toDate = EndDate.Date;
-                    if (toDate < fromDate || (toDate - fromDate).TotalDays >= MaxDays)
-                    {
-                        MyException = "Timeline date range must run forward and span at most " + MaxDays + " days";
-                        return null;
-                    }
                 }
                 myTimeLine = new TimeLineControl(logData, fromDate, toDate);
                 return myTimeLine;
@@ -166,11 +152,6 @@ namespace TAUserChartControl.ChartType
             try
             {
                 MyException = null;
-                // A timeline not generated yet is saved from the current settings.
-                if (myReport == null)
-                {
-                    myReport = CreateReport();
-                }
                 myReport.ReportType = TimeLineReportType;
                 myReport.Save(FilePath, false);
                 return true;

@@ -29,7 +29,10 @@ namespace TAUserChartControl.TimeLineCustomControl
         /// </summary>
         internal static readonly DataKind[] Kinds = { DataKind.Run, DataKind.Created, DataKind.Modified, DataKind.Deleted };
 
-        private static Image[] markerImages;
+        /// <summary>
+        /// The icons of the kinds, as the host's legend shows them.
+        /// </summary>
+        private static readonly Image[] MarkerImages = { Resource.run, Resource.create, Resource.modify, Resource.Delete };
 
         private readonly DataTable logData;
         private readonly Dictionary<DateTime, List<DataRow>> rowsByDay = new Dictionary<DateTime, List<DataRow>>();
@@ -50,16 +53,13 @@ namespace TAUserChartControl.TimeLineCustomControl
             this.logData = logData;
             foreach (DataRow row in logData.Rows)
             {
-                DateTime time;
-                if (TryGetTime(row, out time))
+                DateTime day = DateTime.Parse(Convert.ToString(row["Time"]), CultureInfo.InvariantCulture).Date;
+                List<DataRow> dayRows;
+                if (!rowsByDay.TryGetValue(day, out dayRows))
                 {
-                    List<DataRow> dayRows;
-                    if (!rowsByDay.TryGetValue(time.Date, out dayRows))
-                    {
-                        rowsByDay[time.Date] = dayRows = new List<DataRow>();
-                    }
-                    dayRows.Add(row);
+                    rowsByDay[day] = dayRows = new List<DataRow>();
                 }
+                dayRows.Add(row);
             }
 
             // A month fits without scrolling; room is kept for the scroll bar of longer periods.
@@ -180,7 +180,7 @@ namespace TAUserChartControl.TimeLineCustomControl
                 marker.Kind = Kinds[i];
                 marker.Count = GetRows(day, Kinds[i]).Rows.Count;
                 marker.Text = marker.Count.ToString(CultureInfo.InvariantCulture);
-                marker.Image = MarkerImage(i);
+                marker.Image = MarkerImages[i];
                 marker.ImageAlign = ContentAlignment.TopCenter;
                 marker.TextAlign = ContentAlignment.BottomCenter;
                 marker.Font = markerFont;
@@ -208,38 +208,6 @@ namespace TAUserChartControl.TimeLineCustomControl
             {
                 Log.Write(Log.Modules.Libraries, Log.LogTypes.error, "TimeLineControl.Marker_Click", string.Empty, ex);
             }
-        }
-
-        private static bool TryGetTime(DataRow row, out DateTime time)
-        {
-            object value = row["Time"];
-            if (value is DateTime)
-            {
-                time = (DateTime)value;
-                return true;
-            }
-            return DateTime.TryParse(Convert.ToString(value), CultureInfo.InvariantCulture, DateTimeStyles.None, out time);
-        }
-
-        /// <summary>
-        /// The icon of the kind at the given index in Kinds, as the host's legend shows it; none
-        /// when the resources can't be read.
-        /// </summary>
-        private static Image MarkerImage(int index)
-        {
-            if (markerImages == null)
-            {
-                try
-                {
-                    markerImages = new Image[] { Resource.run, Resource.create, Resource.modify, Resource.Delete };
-                }
-                catch (Exception ex)
-                {
-                    markerImages = new Image[Kinds.Length];
-                    Log.Write(Log.Modules.Libraries, Log.LogTypes.error, "TimeLineControl.MarkerImage", string.Empty, ex);
-                }
-            }
-            return markerImages[index];
         }
 
         /// <summary>
