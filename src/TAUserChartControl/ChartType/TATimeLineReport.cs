@@ -29,7 +29,7 @@ namespace TAUserChartControl.ChartType
         static TATimeLineReport()
         {
             // Runs once per type, before the first instance is created.
-            LicenseManager.Validate(typeof(Licensing.DecryptingLicenseProvider));
+            LicenseManager.Validate(typeof(TATimeLineReport));
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace TAUserChartControl.TimeLineCustomControl
 
         static TimeLineControl()
         {
-            LicenseManager.Validate(typeof(Licensing.DecryptingLicenseProvider));
+            LicenseManager.Validate(typeof(TimeLineControl));
         }
 
         /// <summary>
