@@ -24,17 +24,16 @@ namespace Localization
         }
 
         /// <summary>
-        /// Constant predicates guarding real work: each id gives the value under which its block
-        /// runs.
+        /// Constant predicates guarding real work: each gives true, under which its block runs.
         /// </summary>
         internal static bool IsEnabled(int id)
         {
-            return id != 88;
+            return true;
         }
 
         internal static bool ShouldRunCode(int id)
         {
-            return id != 68;
+            return true;
         }
     }
 }

@@ -603,7 +603,7 @@ namespace TAUserChartControl
                     {
                         ChartRegisterEvent();
                         defaultChartType.Dock = DockStyle.Fill;
-                        tapChartPanel.Controls.Clear();
+                        ClearRunTimeControls(tapChartPanel);
                         tapChartPanel.Controls.Add(defaultChartType);
                         bFlag = true;
                     }
@@ -648,9 +648,8 @@ namespace TAUserChartControl
                     report.ApplicationPath = applicaitonPath;
                     TAReports.TAReport myReport = report.OpenReport();
 
-                    // This assumes OpenReport returned a report. A null result raises an
-                    // exception, which the catch below turns into false.
-                    if (myReport.ReportType == ReportType.TATimeLineReport || myReport.ReportType == ReportType.TAWorkFlowTimelineReport)
+                    // A null report, from a file that cannot be opened, gives false.
+                    if (myReport?.ReportType == ReportType.TATimeLineReport || myReport?.ReportType == ReportType.TAWorkFlowTimelineReport)
                     {
                         rpttype = myReport.ReportType;
                         report.Dispose();
@@ -660,7 +659,7 @@ namespace TAUserChartControl
                     else
                     {
                         report.Dispose();
-                        myReport.Dispose();
+                        myReport?.Dispose();
                         return false;
                     }
                 }
@@ -814,6 +813,8 @@ namespace TAUserChartControl
         /// <param name="Report"></param>
         private void TimeLineReport(TAReports.TAReport Report)
         {
+            // Cleared first, so a failure below does not leave an earlier timeline's true value.
+            IsTimeLineLoaded = false;
             try
             {
                 ChartStartDate = Report.ReportStartDate;
@@ -1008,7 +1009,7 @@ namespace TAUserChartControl
                         this.Controls.Clear();
                         this.Controls.Add(tapMainLayout);
                     }
-                    tapChartPanel.Controls.Clear();
+                    ClearRunTimeControls(tapChartPanel);
                     tapChartPanel.Controls.Add(defaultChartType);
                     Generatechart = barChart;
                     return true;
@@ -1016,7 +1017,7 @@ namespace TAUserChartControl
                 else
                 {
                     MyException = barChart.MyError;
-                    tapChartPanel.Controls.Clear();
+                    ClearRunTimeControls(tapChartPanel);
                     // Generatechart is set on failure too, so Save still has a generator. It holds
                     // the failed one, not the last good one.
                     Generatechart = barChart;
@@ -1058,13 +1059,13 @@ namespace TAUserChartControl
                         this.Controls.Add(tapMainLayout);
                     }
                     defaultChartType.Dock = DockStyle.Fill;
-                    tapChartPanel.Controls.Clear();
+                    ClearRunTimeControls(tapChartPanel);
                     tapChartPanel.Controls.Add(defaultChartType);
                 }
                 else
                 {
                     MyException = lineChart.MyError;
-                    tapChartPanel.Controls.Clear();
+                    ClearRunTimeControls(tapChartPanel);
                     Generatechart = lineChart;
                     return false;
                 }
@@ -1122,7 +1123,7 @@ namespace TAUserChartControl
                 if (MyTimeLine == null)
                 {
                     MyException = chartTypeControl.MyException;
-                    tapChartPanel.Controls.Clear();
+                    ClearRunTimeControls(tapChartPanel);
                     IsTimeLineLoaded = false;
                     return false;
                 }
@@ -1142,7 +1143,7 @@ namespace TAUserChartControl
                     // Order matters here. Clearing the panel removes the calendar panel and the
                     // month legend that InitializeComponent placed in it, so the calendar panel is
                     // added back first and the legend is re-added later by AddMyCalender.
-                    tapChartPanel.Controls.Clear();
+                    ClearRunTimeControls(tapChartPanel);
                     tapChartPanel.Controls.Add(tapCalenderPanel);
                     tapChartPanel.Controls.Add(MyTimeLine);
                     AddMyCalender(MyTimeLine, chartTypeControl.MyCalender);
@@ -1196,7 +1197,7 @@ namespace TAUserChartControl
                 // hide it.
                 tapCalenderPanel.Visible = true;
 
-                tapCalenderPanel.Controls.Clear();
+                ClearRunTimeControls(tapCalenderPanel);
                 // The MonthCalendar supplied by the generator replaces whatever calendar was there
                 // before.
                 tapCalenderPanel.Controls.Add(CalType);
@@ -1248,7 +1249,7 @@ namespace TAUserChartControl
                     }
                     ChartRegisterEvent();
                     defaultChartType.Dock = DockStyle.Fill;
-                    tapChartPanel.Controls.Clear();
+                    ClearRunTimeControls(tapChartPanel);
                     tapChartPanel.Controls.Add(defaultChartType);
                     Generatechart = Pie;
                     return true;
@@ -1256,7 +1257,7 @@ namespace TAUserChartControl
                 else
                 {
                     MyException = Pie.MyError;
-                    tapChartPanel.Controls.Clear();
+                    ClearRunTimeControls(tapChartPanel);
                     Generatechart = Pie;
                     return false;
                 }
@@ -1266,6 +1267,23 @@ namespace TAUserChartControl
                 MyException = ErrCode.UnexpectedError.ToString();
                 Log.Write(Log.Modules.Libraries, Log.LogTypes.error, Resource.TAChartUser1022, string.Empty, ex);
                 return false;
+            }
+        }
+
+        /// <summary>
+        /// Empties the panel, disposing the charts, timelines and calendars that were added to it
+        /// at run time; the designer's calendar panel, calendar and month legend are kept.
+        /// </summary>
+        private void ClearRunTimeControls(Control panel)
+        {
+            for (int i = panel.Controls.Count - 1; i >= 0; i--)
+            {
+                Control old = panel.Controls[i];
+                panel.Controls.RemoveAt(i);
+                if (old != tapCalenderPanel && old != pnlMonth && old != taCalendar)
+                {
+                    old.Dispose();
+                }
             }
         }
         #endregion

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using ChartFX.WinForms;
@@ -98,6 +99,22 @@ namespace TAUserChartControl.Tests
             Assert.True(control.CreateChart(), control.MyException);
 
             Assert.Equal(new[] { new[] { 2d, 0d, 1d } }, Values(ChartOf(control)));
+        }
+
+        [Fact]
+        public void LineChart_OfAReportThatIsNotROI_IsRefusedAndItsFinalizerRuns()
+        {
+            // The finalizer of the half-made chart must not throw on the finalizer thread, which
+            // would end the test run.
+            RefuseTestReport();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void RefuseTestReport()
+        {
+            Assert.Throws<InvalidCastException>(() => new ChartType.TALineChart(new TATestReport("SystemLog.xml", reportOptionType.AllObjects, Day1, Day1)));
         }
 
         [Fact]
@@ -209,8 +226,9 @@ namespace TAUserChartControl.Tests
             control.PointPath += (sender, e) => path = sender;
 
             DoubleClickPoint(chart, 0);
-            Click(chart.Controls[0]);
             Assert.Equal(@"C:\TA\Results\Login.rtf", path);
+            Assert.Null(clicked);
+            Click(chart.Controls[0]);
             Assert.Equal("saved.xml", clicked);
 
             control.UnregisterChartEvent();

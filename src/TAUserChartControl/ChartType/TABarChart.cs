@@ -218,6 +218,9 @@ namespace TAUserChartControl.ChartType
         {
             try {
                 if (e != null) {
+                    // A second GenerateChart starts from no series and no point keys.
+                    m_ChartSeries.Clear();
+                    PointDataTable.Clear();
 
                     // A report that fails to generate leaves false as the result with MyError set,
                     // and no series are added.
@@ -231,8 +234,6 @@ namespace TAUserChartControl.ChartType
                         // series is counted from the Passed table.
                         ChartDataTable = e.ReportOutputData[RunStatus.Completed];
 
-                        // Dictionary.Add throws on a key that is already present, and the catch
-                        // below turns that into a false return.
                         m_ChartSeries.Add(BarChartSeries.Completed, e.ReportOutputData[RunStatus.Passed]);
                         m_ChartSeries.Add(BarChartSeries.Failed, e.ReportOutputData[RunStatus.Failed]);
 
@@ -520,7 +521,7 @@ namespace TAUserChartControl.ChartType
         /// </summary>
         private void PopulateChartData()
         {
-            if (!Localization.Messages.ShouldRunCode(68))
+            if (Localization.Messages.ShouldRunCode(68))
             {
                 try {
                     var i = 0;

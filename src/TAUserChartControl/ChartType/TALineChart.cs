@@ -86,7 +86,7 @@ namespace TAUserChartControl.ChartType
         /// </summary>
         ~TALineChart()
         {
-            this.ReportData.Dispose();
+            this.ReportData?.Dispose();
             this.MyChart = null;
             this.MyDataSource = string.Empty;   
         }
@@ -235,9 +235,9 @@ namespace TAUserChartControl.ChartType
         /// </summary>
         private void SetUpProperties()
         {
-            // Chart settings are applied only when message 88 is not enabled. Otherwise the new
-            // chart keeps its Chart FX defaults.
-            if (Localization.Messages.IsEnabled(88))
+            // Chart settings are applied when message 88 is enabled, as the other gates are.
+            // Otherwise the new chart keeps its Chart FX defaults.
+            if (!Localization.Messages.IsEnabled(88))
             {
             }
             else

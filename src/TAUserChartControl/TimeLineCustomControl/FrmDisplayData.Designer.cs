@@ -32,6 +32,10 @@ namespace TAUserChartControl.TimeLineCustomControl
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                myFont.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -318,7 +322,10 @@ namespace TAUserChartControl.TimeLineCustomControl
                 e.DrawDefault = false;
                 Rectangle _Rect = new Rectangle(e.Bounds.Left, e.Bounds.Top, e.Bounds.Width, 20);
 
-                e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(210, 163, 119)), _Rect);
+                using (SolidBrush _Brush = new SolidBrush(Color.FromArgb(210, 163, 119)))
+                {
+                    e.Graphics.FillRectangle(_Brush, _Rect);
+                }
                 ControlPaint.DrawBorder3D(e.Graphics, _Rect, Border3DStyle.Raised);
 
                 e.Graphics.DrawString(e.Header.Text, myFont, Brushes.Black,
