@@ -23,7 +23,7 @@ namespace TAUserChartControl.ChartType
 
         private Dictionary<BarChartSeries, DataTable> m_ChartSeries;
 
-        private List<string> PointDataTable;
+        private List<string> PointKeys;
 
         private ReportType myChartType;
         //---Bar Chart Attributes--
@@ -59,7 +59,7 @@ namespace TAUserChartControl.ChartType
 
             // The point list and series map are created empty here and filled only by
             // GenerateChart.
-            PointDataTable = new List<string>();
+            PointKeys = new List<string>();
 
             m_ChartSeries = new Dictionary<BarChartSeries, DataTable>();
 
@@ -72,7 +72,7 @@ namespace TAUserChartControl.ChartType
 
             ReportData = MyReportData;
 
-            PointDataTable = new List<string>();
+            PointKeys = new List<string>();
 
             m_ChartSeries = new Dictionary<BarChartSeries, DataTable>();
         }
@@ -87,7 +87,7 @@ namespace TAUserChartControl.ChartType
             FilePaths = null;
             FolderPath = string.Empty;
 
-            PointDataTable = null;
+            PointKeys = null;
 
             m_ChartSeries = null;
 
@@ -106,7 +106,7 @@ namespace TAUserChartControl.ChartType
             FilePaths = null;
             FolderPath = string.Empty;
 
-            PointDataTable = null;
+            PointKeys = null;
 
             m_ChartSeries = null;
 
@@ -212,30 +212,30 @@ namespace TAUserChartControl.ChartType
         /// <summary>
         /// Retreives the report data
         /// </summary>
-        /// <param name="e"></param>
+        /// <param name="report"></param>
         /// <returns></returns>
-        private bool InitializeChartData(TAReport e)
+        private bool InitializeChartData(TAReport report)
         {
             try {
-                if (e != null) {
+                if (report != null) {
                     // A second GenerateChart starts from no series and no point keys.
                     m_ChartSeries.Clear();
-                    PointDataTable.Clear();
+                    PointKeys.Clear();
 
                     // A report that fails to generate leaves false as the result with MyError set,
                     // and no series are added.
-                    bool reportGenerated = e.Generate();
+                    bool reportGenerated = report.Generate();
 
                     if(!reportGenerated) {
                         MyError = "Report not generated";
                     }
-                    else if(e.ReportOutputData.Count != 0) {
+                    else if(report.ReportOutputData.Count != 0) {
                         // Points are taken from the Completed table, while the Completed bar
                         // series is counted from the Passed table.
-                        ChartDataTable = e.ReportOutputData[RunStatus.Completed];
+                        ChartDataTable = report.ReportOutputData[RunStatus.Completed];
 
-                        m_ChartSeries.Add(BarChartSeries.Completed, e.ReportOutputData[RunStatus.Passed]);
-                        m_ChartSeries.Add(BarChartSeries.Failed, e.ReportOutputData[RunStatus.Failed]);
+                        m_ChartSeries.Add(BarChartSeries.Completed, report.ReportOutputData[RunStatus.Passed]);
+                        m_ChartSeries.Add(BarChartSeries.Failed, report.ReportOutputData[RunStatus.Failed]);
 
                         return true;
                     }
@@ -268,10 +268,10 @@ namespace TAUserChartControl.ChartType
                 // reports an error.
                 switch(ChartType) {
                     case ReportType.TestReport:
-                            PopulateAttributes((reportOptionType) ReportOption, true);
+                            PopulateAttributes(ReportOption, true);
                         break;
                     case ReportType.WorkFlowReport:
-                            PopulateAttributes((reportOptionType) ReportOption, false);
+                            PopulateAttributes(ReportOption, false);
                         break;
                 }
             }
@@ -459,10 +459,10 @@ namespace TAUserChartControl.ChartType
                     foreach(DataRow row in ChartDataTable.Rows) {
                         hasRows = true;
 
-                        // Points are de-duplicated on the unique column. PointDataTable keeps the
+                        // Points are de-duplicated on the unique column. PointKeys keeps the
                         // key of each point in its chart index, and PopulateChartData matches rows
                         // against those keys.
-                        if(!PointDataTable.Contains(row[m_PointUniqueColum].ToString())) {
+                        if(!PointKeys.Contains(row[m_PointUniqueColum].ToString())) {
                             // The point count grows by one before the new index is touched, so
                             // Points[i] always exists when the tag is set.
                             MyChart.Data.Points = MyChart.Points.Count + 1;
@@ -489,7 +489,7 @@ namespace TAUserChartControl.ChartType
 
                             //---Add a point to the chart axis---
                             MyChart.AxisX.Labels.Add(pointText);
-                            PointDataTable.Add(row[m_PointUniqueColum].ToString());
+                            PointKeys.Add(row[m_PointUniqueColum].ToString());
                             i++;
                         }
                     }
@@ -503,7 +503,7 @@ namespace TAUserChartControl.ChartType
                         MyChart.AxisX.KeyLabels.Add(string.Empty);
                         //---Add a point to the chart axis---
                         MyChart.AxisX.Labels.Add(string.Empty);
-                        PointDataTable.Add(string.Empty);
+                        PointKeys.Add(string.Empty);
                     }
                     return true;
                 }
@@ -530,7 +530,7 @@ namespace TAUserChartControl.ChartType
 
                     //---Add series to the chart---
                     foreach(BarChartSeries key in ChartSeries.Keys) {
-                        for(var j = 0; j < PointDataTable.Count; j++) {
+                        for(var j = 0; j < PointKeys.Count; j++) {
                             dataTable = ChartSeries[key];
 
                             if(dataTable != null) {
@@ -541,7 +541,7 @@ namespace TAUserChartControl.ChartType
                                     // such as O'Brien stays a literal inside the DataTable.Select
                                     // filter.
                                     var reportRecord = dataTable.Select(m_PointUniqueColum
-                                    + " = '" + PointDataTable[j].Replace("'", "''") + "'");
+                                    + " = '" + PointKeys[j].Replace("'", "''") + "'");
 
                                     // Each cell holds the number of rows in this series' table
                                     // that share the point's unique key, so a run repeated for one

@@ -237,10 +237,7 @@ namespace TAUserChartControl.ChartType
         {
             // Chart settings are applied when message 88 is enabled, as the other gates are.
             // Otherwise the new chart keeps its Chart FX defaults.
-            if (!Localization.Messages.IsEnabled(88))
-            {
-            }
-            else
+            if (Localization.Messages.IsEnabled(88))
             {
                 if (this.MyChart != null)
 	            {
